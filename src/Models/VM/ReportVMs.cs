@@ -1,0 +1,12 @@
+namespace Models.VM
+{
+    public class CustomerProfileVM
+    {
+        public string? ReportName { get; set; }
+    }
+
+    public class EntityReportVM
+    {
+        public string? ReportName { get; set; }
+    }
+}
