@@ -23,7 +23,7 @@ namespace EzReferral.Controllers
         }
 
         [HttpPatch("generate-customer-profile")]
-        public async Task<IActionResult> GenerateCustolmerProfile([FromQuery] CustomerProfileVM request)
+        public async Task<IActionResult> GenerateCustomerProfile([FromQuery] CustomerProfileVM request)
         {
             try
             {

@@ -26,7 +26,7 @@ namespace EzReferral.Controllers
         }
 
         [HttpPatch("generate-entities-Report")]
-        public async Task<IActionResult> GenerateCustolmerProfile([FromQuery] EntityReportVM request)
+        public async Task<IActionResult> GenerateEntities([FromQuery] EntityReportVM request)
         {
             try
             {
