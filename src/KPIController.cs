@@ -17,9 +17,9 @@ namespace EzReferral.Controllers
     {
         private readonly IKPIService _reportService;
 
-        public KPIController(IKPIService _reportService)
+        public KPIController(IKPIService reportService)
         {
-            this._reportService = _reportService;
+            _reportService = reportService;
         }
 
         [HttpPost("GenerateReport")]
@@ -29,9 +29,9 @@ namespace EzReferral.Controllers
             // The user id comes from the nameidentifier claim, not from the UserId base member, so
             // the service receives both values and they may differ.
             Guid userId = GetUserIdFromClaimsIdentity(identity);
-            var serviceReq = await _reportService.GenerateReport(req, userId, UserId, UserIdOrParentId, AdminId, TenantId);
+            var serviceResponse = await _reportService.GenerateReport(req, userId, UserId, UserIdOrParentId, AdminId, TenantId);
 
-            ReportGenerationData? report = serviceReq?.Data as ReportGenerationData;
+            ReportGenerationData? report = serviceResponse?.Data as ReportGenerationData;
 
             // A null service result, a non-report payload or zero completed formats all end up in
             // the 400 below.
