@@ -30,8 +30,7 @@ namespace EzReferral.Controllers
                 ResponseModel serviceResponse = await _customerProfileService.GenerateReport(request, UserIdOrParentId, UserId);
                 // The response is rebuilt with StatusCode 200, so any status or errors set by the
                 // service are dropped on success.
-                ResponseModel response = new ResponseModel() { Title = serviceResponse.Title, StatusCode = 200, Data = serviceResponse.Data };
-                return Ok(response);
+                return Ok(new ResponseModel() { Title = serviceResponse.Title, StatusCode = 200, Data = serviceResponse.Data });
             }
             catch (Exception ex)
             {
@@ -47,9 +46,8 @@ namespace EzReferral.Controllers
         {
             // The report type's display name is the key that limits the list to customer-profile
             // reports.
-            ReportTypes reportType = ReportTypes.CustomerProfileReport;
             // An unparseable UserId is sent as Guid.Empty instead of being rejected.
-            ResponseModel req = await _customerProfileService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, reportType.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            ResponseModel req = await _customerProfileService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, ReportTypes.CustomerProfileReport.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(req.StatusCode, req);
         }
 

@@ -34,8 +34,7 @@ namespace EzReferral.Controllers
                 // here, UserId first there), so check the service signature before reordering.
                 ResponseModel serviceResponse = await _entityReportService.GenerateReport(request, AdminId, UserId);
                 // A success always reports 200, even if the service set another status.
-                ResponseModel response = new ResponseModel() { Title = serviceResponse.Title, StatusCode = 200, Data = serviceResponse.Data };
-                return Ok(response);
+                return Ok(new ResponseModel() { Title = serviceResponse.Title, StatusCode = 200, Data = serviceResponse.Data });
             }
             catch (Exception ex)
             {
@@ -53,8 +52,7 @@ namespace EzReferral.Controllers
             {
                 // Only this generator receives the caller's Timezone.
                 ResponseModel serviceResponse = await _entityReportService.GenerateReportServiceProvider(request, UserId, AdminId, Timezone);
-                ResponseModel response = new ResponseModel() { Title = serviceResponse.Title, StatusCode = 200, Data = serviceResponse.Data };
-                return Ok(response);
+                return Ok(new ResponseModel() { Title = serviceResponse.Title, StatusCode = 200, Data = serviceResponse.Data });
             }
             catch (Exception ex)
             {

@@ -25,10 +25,9 @@ namespace EzReferral.Controllers
         [HttpPost("GenerateReport")]
         public async Task<IActionResult> GenerateReport(GenerateReportDto req)
         {
-            var identity = HttpContext.User.Identity as ClaimsIdentity;
             // The user id comes from the nameidentifier claim, not from the UserId base member, so
             // the service receives both values and they may differ.
-            Guid userId = GetUserIdFromClaimsIdentity(identity);
+            Guid userId = GetUserIdFromClaimsIdentity(HttpContext.User.Identity as ClaimsIdentity);
             var serviceResponse = await _reportService.GenerateReport(req, userId, UserId, UserIdOrParentId, AdminId, TenantId);
 
             ReportGenerationData? report = serviceResponse?.Data as ReportGenerationData;
@@ -39,8 +38,7 @@ namespace EzReferral.Controllers
             {
                 // baseFileName is coalesced to an empty string so the response never carries a
                 // null base name.
-                string baseFileName = report.baseFileName ?? string.Empty;
-                return Ok(new ReportGenerationResponse { StatusCode = 200, message = "Reports generated successfully!", BaseName = baseFileName, GeneratedFiles = report.GeneratedFiles, IsEmailSent = report.IsEmailSent });
+                return Ok(new ReportGenerationResponse { StatusCode = 200, message = "Reports generated successfully!", BaseName = report.baseFileName ?? string.Empty, GeneratedFiles = report.GeneratedFiles, IsEmailSent = report.IsEmailSent });
             }
 
             // Every failure returns this one message, including failures unrelated to format.
